@@ -1,0 +1,37 @@
+using System.IO;
+using Autofac;
+using Clients.EvoKitchen;
+using Clients.EvoKitchen.Interfaces;
+using Clients.EvoKitchen.Models;
+using Plugin.App.Interfaces;
+using Plugin.App.Services;
+using Plugin.App.Wpf.ViewModels;
+using Plugin.Sdk.Services;
+using Plugin.Sdk.Wpf;
+using Plugin.Sdk.Wpf.Interfaces;
+using Resto.Front.Api;
+using Serilog;
+
+namespace Plugin.App
+{
+    /// <summary>
+    /// Плагин EvoKitchen для iikoFront
+    /// </summary>
+    public sealed class EvoKitchenPlugin : IFrontPlugin
+    {
+        public EvoKitchenPlugin(IOperationService operationService)
+        {
+            var logPath = Path.Combine(Path.GetDirectoryName(typeof(EvoKitchenPlugin).Assembly.Location), "Logs", "EvoKitchen.log");
+
+            var builder = new ContainerBuilder();
+            builder.RegisterInstance<ILogger>(new LoggerConfiguration().WriteTo.File(logPath, shared: true).CreateLogger());
+            builder.RegisterInstance(operationService);
+            builder.RegisterType<RemoteConfigurationService<EvoKitchenConfig>>().SingleInstance();
+            builder.RegisterType<ControlClient>().As<IControlClient>();
+            builder.RegisterType<ControlService>().As<IControlService>();
+            builder.RegisterType<DialogService>().As<IDialogService>();
+            builder.RegisterType<EvoKitchenConfiguratorViewModel>();
+            PluginContext.Container = builder.Build();
+        }
+    }
+}
