@@ -43,9 +43,16 @@ namespace EvoKitchen.Cloud
                 while (true)
                 {
                     var context = _listener.GetContext();
-                    lock (_points)
+                    try
                     {
-                        Reply(context);
+                        lock (_points)
+                        {
+                            Reply(context);
+                        }
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // HttpListener уже ответил сам, например 411 на POST без Content-Length
                     }
                 }
             }
