@@ -6,6 +6,7 @@ using System.Linq;
 using Resto.Front.Api.Data.Assortment;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Organization.Sections;
+using Resto.Front.Api.UI;
 
 namespace Resto.Front.Api
 {
@@ -20,6 +21,7 @@ namespace Resto.Front.Api
         IReadOnlyList<IProductGroup> GetProductGroups();
         IProductGroup GetProductGroupById(Guid id);
         IReadOnlyList<IRestaurantSection> GetIncludedInMenuSectionsByProduct(IProduct product);
+        void AddButtonToPluginsMenu(string caption, Action<IViewManager> callback);
     }
 
     /// <summary>
@@ -50,6 +52,13 @@ namespace Resto.Front.Api
 
         public IReadOnlyList<IRestaurantSection> GetIncludedInMenuSectionsByProduct(IProduct product) =>
             ((Product)product).Sections;
+
+        /// <summary>
+        /// Кнопки меню плагинов: подпись и то, что хост вызывает при нажатии
+        /// </summary>
+        public Dictionary<string, Action<IViewManager>> PluginsMenu { get; } = new Dictionary<string, Action<IViewManager>>();
+
+        public void AddButtonToPluginsMenu(string caption, Action<IViewManager> callback) => PluginsMenu.Add(caption, callback);
     }
 }
 

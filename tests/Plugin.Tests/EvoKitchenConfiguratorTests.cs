@@ -39,6 +39,7 @@ namespace Plugin.Tests
         private readonly ProductGroup _hot = new ProductGroup("Горячее");
         private readonly ProductGroup _soups;
         private readonly RemoteConfigurationService<EvoKitchenConfig> _store;
+        private readonly InMemoryOperationService _operationService;
 
         public EvoKitchenConfiguratorTests()
         {
@@ -52,8 +53,9 @@ namespace Plugin.Tests
             new Product(sides, bar);
             new Product(stock, bar);
 
-            new EvoKitchenPlugin(new InMemoryOperationService(_host, new[] { hall, bar },
-                new[] { _drinks, _hot, _soups, sides, stock }));
+            _operationService = new InMemoryOperationService(_host, new[] { hall, bar },
+                new[] { _drinks, _hot, _soups, sides, stock });
+            new EvoKitchenPlugin(_operationService);
             _store = PluginContext.Container.Resolve<RemoteConfigurationService<EvoKitchenConfig>>();
         }
 
@@ -74,6 +76,12 @@ namespace Plugin.Tests
 
         // Шаги через окно и Dispatcher под Mono не идут: их ошибка остаётся в ThrownExceptions команды
         private static void Run(ReactiveCommand<Unit, Unit> command) => command.Execute().Materialize().Wait();
+
+        [Fact]
+        public void PluginPutsItsSettingsButtonIntoThePluginsMenu()
+        {
+            Assert.Equal(new[] { "Настройки EvoKitchen" }, _operationService.PluginsMenu.Keys);
+        }
 
         [Fact]
         public void LoadFillsFieldsAndShowsGroupsOnTheHostSectionsMenu()

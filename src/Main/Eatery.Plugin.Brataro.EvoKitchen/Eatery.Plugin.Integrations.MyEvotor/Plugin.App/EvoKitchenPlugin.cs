@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reactive.Concurrency;
 using Autofac;
 using Clients.EvoKitchen;
 using Clients.EvoKitchen.Interfaces;
@@ -6,10 +7,14 @@ using Clients.EvoKitchen.Models;
 using Plugin.App.Interfaces;
 using Plugin.App.Services;
 using Plugin.App.Wpf.ViewModels;
+using Plugin.App.Wpf.Views;
 using Plugin.Sdk.Services;
 using Plugin.Sdk.Wpf;
 using Plugin.Sdk.Wpf.Interfaces;
+using Plugin.Sdk.Wpf.ViewModels;
+using ReactiveUI;
 using Resto.Front.Api;
+using Resto.Front.Api.UI;
 using Serilog;
 
 namespace Plugin.App
@@ -32,6 +37,25 @@ namespace Plugin.App
             builder.RegisterType<DialogService>().As<IDialogService>();
             builder.RegisterType<EvoKitchenConfiguratorViewModel>();
             PluginContext.Container = builder.Build();
+
+            operationService.AddButtonToPluginsMenu("Настройки EvoKitchen", ShowConfigurator);
+        }
+
+        /// <summary>
+        /// Открывает окно настроек из меню плагинов
+        /// </summary>
+        private static void ShowConfigurator(IViewManager viewManager)
+        {
+            var screen = new AppRouterScreen();
+            var view = new EvoKitchenConfiguratorView();
+            screen.View = view;
+            RxApp.MainThreadScheduler = new DispatcherScheduler(view.Dispatcher);
+
+            var viewModel = PluginContext.Container.Resolve<EvoKitchenConfiguratorViewModel>(
+                TypedParameter.From<IScreen>(screen), TypedParameter.From(viewManager));
+            view.DataContext = viewModel;
+            viewModel.LoadConfigCommand.Execute().RunAsync();
+            view.ShowDialog();
         }
     }
 }
