@@ -47,14 +47,16 @@ namespace Plugin.Tests
             var bar = new RestaurantSection(new TerminalsGroup());
             _soups = new ProductGroup("Супы", _hot);
             var sides = new ProductGroup("Гарниры", _hot);
+            var grill = new ProductGroup("Гриль", _hot);
             var stock = new ProductGroup("Склад");
             new Product(_drinks, hall);
             new Product(_soups, bar, hall);
             new Product(sides, bar);
+            new Product(grill, hall);
             new Product(stock, bar);
 
             _operationService = new InMemoryOperationService(_host, new[] { hall, bar },
-                new[] { _drinks, _hot, _soups, sides, stock });
+                new[] { _drinks, _hot, _soups, sides, grill, stock });
             new EvoKitchenPlugin(_operationService);
             _store = PluginContext.Container.Resolve<RemoteConfigurationService<EvoKitchenConfig>>();
         }
@@ -97,7 +99,7 @@ namespace Plugin.Tests
             Assert.Equal(new[] { "Сайт" }, viewModel.SourceForCookingList);
             Assert.Equal(new[] { "Горячее", "Напитки" }, viewModel.ProductGroupListBindable.Select(x => x.Name));
             var hot = viewModel.ProductGroupListBindable[0];
-            Assert.Equal(new[] { "Супы" }, hot.Children.Select(x => x.Name));
+            Assert.Equal(new[] { "Супы", "Гриль" }, hot.Children.Select(x => x.Name));
             Assert.Equal((false, true), (hot.Selected, hot.Children[0].Selected));
         }
 
@@ -108,9 +110,14 @@ namespace Plugin.Tests
 
             viewModel.GroupSearchStr = "СУП";
             Assert.Equal(new[] { "Горячее" }, viewModel.ProductGroupListBindable.Select(x => x.Name));
+            Assert.Equal(new[] { "Супы" }, viewModel.ProductGroupListBindable[0].Children.Select(x => x.Name));
 
             viewModel.GroupSearchStr = "на";
             Assert.Equal(new[] { "Напитки" }, viewModel.ProductGroupListBindable.Select(x => x.Name));
+
+            // Скрытые поиском дочерние группы возвращаются, когда он очищен
+            viewModel.GroupSearchStr = string.Empty;
+            Assert.Equal(new[] { "Супы", "Гриль" }, viewModel.ProductGroupListBindable[0].Children.Select(x => x.Name));
         }
 
         [Fact]
@@ -173,6 +180,10 @@ namespace Plugin.Tests
             Assert.Equal((PointStatus.Boosted, 60, 1.5f), controlService.GetStatus());
             Run(viewModel.CancelBoostTimeCommand);
             Assert.Equal((PointStatus.Normal, 0, 0f), controlService.GetStatus());
+
+            // Облако недоступно: команда завершается ошибкой, а не успехом
+            _store.Save(new EvoKitchenConfig { Server = NoCloud, Token = "point" });
+            Assert.IsType<WebException>(viewModel.StartStopTimeCommand.Execute().Materialize().Wait().Exception);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace Plugin.App.Models
             Id = productGroup.Id;
             Name = productGroup.Name;
             Selected = allowedProductGroups.Contains(Id);
-            Children = new ObservableCollection<ProductGroupCheckboxModel>(operationService.GetProductGroups()
+            Children = AllChildren = new ObservableCollection<ProductGroupCheckboxModel>(operationService.GetProductGroups()
                 .Where(x => x.TryGetParent()?.Id == Id)
                 .Select(x => new ProductGroupCheckboxModel(x, allowedProductGroups, operationService)));
         }
@@ -31,6 +31,11 @@ namespace Plugin.App.Models
 
         [Reactive]
         public bool Selected { get; set; }
+
+        /// <summary>
+        /// Все дочерние группы; в Children только те, что подходят под поиск
+        /// </summary>
+        public ObservableCollection<ProductGroupCheckboxModel> AllChildren { get; }
 
         [Reactive]
         public ObservableCollection<ProductGroupCheckboxModel> Children { get; set; }

@@ -286,6 +286,7 @@ namespace Plugin.App.Wpf.ViewModels
         {
             return (prodGroup) =>
             {
+                prodGroup.Children = prodGroup.AllChildren;
                 var filter = prodGroup.Name.ToLower().Contains(searchStr.ToLower());
 
                 if (prodGroup.Children != null && prodGroup.Children.Count > 0)
@@ -470,7 +471,7 @@ namespace Plugin.App.Wpf.ViewModels
                     allowedCategories.Add(gr.Id);
                 }
 
-                GetSelectedAllowedProductGroups(gr.Children, ref allowedCategories);
+                GetSelectedAllowedProductGroups(gr.AllChildren, ref allowedCategories);
             }
         }
 
@@ -495,7 +496,7 @@ namespace Plugin.App.Wpf.ViewModels
                         .ToList();
                     foreach (var gr in ProductGroupList.Items)
                     {
-                        GetSelectedAllowedProductGroups(gr.Children, ref allowedProductGroups);
+                        GetSelectedAllowedProductGroups(gr.AllChildren, ref allowedProductGroups);
                     }
 
                     config.AllowedProductGroups = allowedProductGroups;
