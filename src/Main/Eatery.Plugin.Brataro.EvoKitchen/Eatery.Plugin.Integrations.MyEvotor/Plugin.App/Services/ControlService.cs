@@ -1,11 +1,9 @@
 using System;
-using System.Net;
 using Clients.EvoKitchen.Interfaces;
 using Clients.EvoKitchen.Models;
 using Plugin.App.Enums;
 using Plugin.App.Interfaces;
 using Plugin.Sdk.Services;
-using RestSharp;
 
 namespace Plugin.App.Services
 {
@@ -31,20 +29,12 @@ namespace Plugin.App.Services
                 : (PointStatus.Unknown, 0, 0f);
         }
 
-        public void SetPause(int minutes) => EnsureSuccess(Client.Pause(minutes));
+        public void SetPause(int minutes) => Client.Pause(minutes).EnsureSuccess();
 
-        public void SetBoost(int minutes, float ratio) => EnsureSuccess(Client.Boost(minutes, ratio));
+        public void SetBoost(int minutes, float ratio) => Client.Boost(minutes, ratio).EnsureSuccess();
 
-        public void SetResume() => EnsureSuccess(Client.Resume());
+        public void SetResume() => Client.Resume().EnsureSuccess();
 
-        public void SetUnBoost() => EnsureSuccess(Client.UnBoost());
-
-        private static void EnsureSuccess(IRestResponse response)
-        {
-            if (!response.IsSuccessful)
-            {
-                throw new WebException(response.ErrorMessage ?? response.StatusDescription, response.ErrorException);
-            }
-        }
+        public void SetUnBoost() => Client.UnBoost().EnsureSuccess();
     }
 }

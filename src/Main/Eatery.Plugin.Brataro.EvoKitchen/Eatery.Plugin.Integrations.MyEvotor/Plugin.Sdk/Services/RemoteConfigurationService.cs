@@ -24,20 +24,12 @@ namespace Plugin.Sdk.Services
                 return new T();
             }
 
-            EnsureSuccess(response);
+            response.EnsureSuccess();
             return response.Data;
         }
 
-        public void Save(T config) => EnsureSuccess(_client.Execute(Request(Method.PUT).AddJsonBody(config)));
+        public void Save(T config) => _client.Execute(Request(Method.PUT).AddJsonBody(config)).EnsureSuccess();
 
         private static IRestRequest Request(Method method) => new RestRequest("config/" + typeof(T).Name, method);
-
-        private static void EnsureSuccess(IRestResponse response)
-        {
-            if (!response.IsSuccessful)
-            {
-                throw new WebException(response.ErrorMessage ?? response.StatusDescription, response.ErrorException);
-            }
-        }
     }
 }
