@@ -504,13 +504,11 @@ namespace Plugin.App.Wpf.ViewModels
                     {
                         _configurationService.Save(config);
                         IsConfigurated = true;
+                        Dispatcher.Invoke(() =>
                         {
-                            Dispatcher.Invoke(() =>
-                            {
-                                _dialogService.ShowNotification("НАСТРОЙКИ СОХРАНЕНЫ УСПЕШНО", "", "ХОРОШО");
-                                ((AppRouterScreen)this.HostScreen).View.Close();
-                            });
-                        }
+                            _dialogService.ShowNotification("НАСТРОЙКИ СОХРАНЕНЫ УСПЕШНО", "", "ХОРОШО");
+                            ((AppRouterScreen)this.HostScreen).View.Close();
+                        });
                     }
                     else
                     {
