@@ -101,7 +101,7 @@ namespace Plugin.App.Wpf.ViewModels
                 SourceForCookingList.Remove(item);
             });
 
-            AddSourceCommand = ReactiveCommand.CreateFromObservable(AddTerminal,
+            AddSourceCommand = ReactiveCommand.CreateFromObservable(AddSource,
                     this.WhenAnyValue(x => x.SourceForCooking).Select(x => !string.IsNullOrWhiteSpace(x)))
                 .DisposeWith(_disposables);
 
@@ -595,7 +595,7 @@ namespace Plugin.App.Wpf.ViewModels
             }, RxApp.MainThreadScheduler);
         }
 
-        public IObservable<Unit> AddTerminal()
+        public IObservable<Unit> AddSource()
         {
             return Observable.Start(() =>
             {
