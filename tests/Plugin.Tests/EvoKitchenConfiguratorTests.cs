@@ -76,8 +76,9 @@ namespace Plugin.Tests
             return viewModel;
         }
 
-        // Шаги через окно и Dispatcher под Mono не идут: их ошибка остаётся в ThrownExceptions команды
-        private static void Run(ReactiveCommand<Unit, Unit> command) => command.Execute().Materialize().Wait();
+        // Шаги через окно и Dispatcher под Mono не идут: их ошибка остаётся в ThrownExceptions команды.
+        // Возвращает ошибку команды, если она была
+        private static Exception Run(ReactiveCommand<Unit, Unit> command) => command.Execute().Materialize().Wait().Exception;
 
         [Fact]
         public void PluginPutsItsSettingsButtonIntoThePluginsMenu()
@@ -183,7 +184,7 @@ namespace Plugin.Tests
 
             // Облако недоступно: команда завершается ошибкой, а не успехом
             _store.Save(new EvoKitchenConfig { Server = NoCloud, Token = "point" });
-            Assert.IsType<WebException>(viewModel.StartStopTimeCommand.Execute().Materialize().Wait().Exception);
+            Assert.IsType<WebException>(Run(viewModel.StartStopTimeCommand));
         }
 
         [Fact]
